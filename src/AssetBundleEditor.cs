@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEditor;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using UnityEngine.Rendering;
 
 namespace AssetbundleEditor
 {
@@ -519,7 +518,7 @@ namespace AssetbundleEditor
                 {
                     if (arryfile[i].Name.Contains(".meta") == false)
                     {
-                        string strpath = string.Format("Assets\\0_Master\\98_Scenes\\{0}", arryfile[i].Name.ToString());
+                        string strpath = string.Format("Assets/0_Master/98_Scenes/{0}", arryfile[i].Name.ToString());
                         UnityEngine.Object obj = AssetDatabase.LoadAssetAtPath<UnityEngine.Object>(strpath);
 
                         if (obj != null)
@@ -639,7 +638,16 @@ namespace AssetbundleEditor
 
                 EditorGUILayout.BeginHorizontal();
                 {
-                    BundleSetting();
+                    // Index 0 is Bundel Setting and 1 is Bundel Check; OnSceneGUI reads it too.
+                    tabIndex = GUILayout.Toolbar(tabIndex, tabSubject, GUILayout.ExpandWidth(true), GUILayout.Height(20));
+                    if (tabIndex == 0)
+                    {
+                        BundleSetting();
+                    }
+                    else
+                    {
+                        BundleCheck();
+                    }
                 }
                 EditorGUILayout.EndHorizontal();
 
@@ -898,7 +906,7 @@ namespace AssetbundleEditor
                             File.Delete(item.Value.Path);
                         }
 
-                        PrefabUtility.SaveAsPrefabAsset(go, str1);
+                        PrefabUtility.SaveAsPrefabAsset(go, "Assets/" + str1);
 
                         UnityEngine.Object.DestroyImmediate(go);
                     }
@@ -977,7 +985,7 @@ namespace AssetbundleEditor
         {
             if (!string.IsNullOrEmpty(labels))
             {
-                if (!listlabels.Contains(labels))
+                if (!listlabels.Contains(labels.ToLower()))
                 {
                     listlabels.Add(labels.ToLower());
                 }

@@ -20,7 +20,7 @@ namespace AssetbundleEditor
         public bool CheckLabelName;
         public UnityEngine.Object asset;
 
-        public AssetSetting(string _Key, string _Path, UnityEngine.Object _asset, bool _CheckLabelName)
+        public AssetSetting(string _Key, string _Path, UnityEngine.Object _asset, bool _CheckLabelName = false)
         {
             Key = _Key;
             Path = _Path;

@@ -17,8 +17,8 @@ namespace AssetbundleEditor
 
         private ProBuilderMesh m_proBuilderMesh;
 
-        private List<FloorData> m_listFloorData;
-        private List<WallData> m_listWallData;
+        private List<FloorData> m_listFloorData = new List<FloorData>();
+        private List<WallData> m_listWallData = new List<WallData>();
 
         public override void Init()
         {
@@ -47,9 +47,6 @@ namespace AssetbundleEditor
             }
         }
 
-        /// <summary>
-        /// The data lists are null until Generate has run, so clearing them earlier throws.
-        /// </summary>
         public override void Release()
         {
             base.Release();
