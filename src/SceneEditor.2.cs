@@ -404,7 +404,7 @@ namespace AssetbundleEditor
                             // Every mesh gets a collider as soon as the fold-out is shown, so the
                             // "Add Mesh Collider" button below shows only if the collider is later
                             // removed.
-                            if (item3.meshCollider == null)
+                            if (item3.meshCollider is null)
                             {
                                 item3.meshCollider = item3.goMasterPrefab.AddComponent<MeshCollider>();
                             }
