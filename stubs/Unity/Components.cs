@@ -65,7 +65,6 @@ namespace UnityEngine
     public enum RigidbodyInterpolation
     {
         None,
-        Interpolate,
     }
 
     public class Rigidbody : Component

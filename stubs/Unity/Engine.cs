@@ -9,15 +9,12 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor,
         OSXPlayer,
         WindowsPlayer,
-        WindowsEditor,
         IPhonePlayer,
         Android,
-        LinuxPlayer,
-        LinuxEditor,
         WebGLPlayer,
+        LinuxEditor,
     }
 
     public static class Application
