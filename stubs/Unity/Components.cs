@@ -86,10 +86,10 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal override IEnumerable<Vector3> LocalPoints()
-        {
-            return Enumerable.Range(0, 8).Select(i => center + new Vector3(((i & 1) - 0.5f) * size.x, (((i >> 1) & 1) - 0.5f) * size.y, (((i >> 2) & 1) - 0.5f) * size.z));
-        }
+        /// <summary>The corners of the unit cube around the origin.</summary>
+        internal static readonly Vector3[] s_corners = Enumerable.Range(0, 8).Select(i => new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)).ToArray();
+
+        internal override IEnumerable<Vector3> LocalPoints() => s_corners.Select(c => center + new Vector3(c.x * size.x, c.y * size.y, c.z * size.z));
     }
 
     public class MeshCollider : Collider
