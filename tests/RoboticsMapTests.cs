@@ -33,7 +33,7 @@ namespace AssetbundleEditor.Tests
             RoboticsMapBuilderEditor panel = new RoboticsMapBuilderEditor();
             panel.Init();
 
-            panel.Release();
+            Assert.Null(Record.Exception(() => panel.Release()));
         }
     }
 }
