@@ -77,6 +77,11 @@ namespace AssetbundleEditor
         public int tabIndex = 0;
         public int tabtabBundleIndex;
         public static string strTagClipboard = string.Empty;
+        /// <summary>
+        /// The root objects that the editors place in the scene; closing the window destroys these
+        /// and leaves the user's own objects.
+        /// </summary>
+        public static List<GameObject> listSceneObject = new List<GameObject>();
 
         #region static func
         // 빌드
@@ -169,7 +174,8 @@ namespace AssetbundleEditor
         }
 
         /// <summary>
-        /// Set only in InitBuildEditor; OnSceneGUI reads its tab and editors through this field.
+        /// Set in OnEnable, also when Unity reopens the window without the menu; OnSceneGUI reads
+        /// its tab and editors through this field.
         /// </summary>
         public static AssetBundleEditor instance = null;
 
@@ -302,7 +308,6 @@ namespace AssetbundleEditor
 
             for (int i = 0; i < iBundlelayersSize; i++)
             {
-                layers.InsertArrayElementAtIndex(i);
                 SerializedProperty data = layers.GetArrayElementAtIndex(i);
                 data.stringValue = "";
 
@@ -355,7 +360,6 @@ namespace AssetbundleEditor
                     }
                 }
 
-                layers.InsertArrayElementAtIndex(value);
                 layers.GetArrayElementAtIndex(value).stringValue = layer;
                 tagManager.ApplyModifiedProperties();
                 tagManager.Update();
@@ -402,6 +406,7 @@ namespace AssetbundleEditor
         /// </summary>
         private void OnEnable()
         {
+            instance = this;
             SceneView.duringSceneGui += OnSceneGUI;
         }
 
@@ -419,8 +424,8 @@ namespace AssetbundleEditor
                 // Unity's null comparison skips them.
                 if (arryGameobject[i] != null)
                 {
-                    // Parent가 없는것만 삭제처리
-                    if (arryGameobject[i].transform.parent == null)
+                    // Parent가 없고 에디터가 생성한 것만 삭제처리
+                    if (arryGameobject[i].transform.parent == null && listSceneObject.Contains(arryGameobject[i]))
                     {
                         UnityEngine.Object.DestroyImmediate(arryGameobject[i]);
                     }

@@ -42,28 +42,23 @@ namespace AssetbundleEditor
             vector3s.Clear();
             dicvector3s.Clear();
             meshNamelist.Clear();
+            VerticeCount = 0;
             // goParent must be set; a null goParent throws here.
             SkinnedMeshRenderer[] skins = goParent.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
             MeshFilter[] meshfilters = goParent.transform.GetComponentsInChildren<MeshFilter>();
-            bool bRot = false;
             if (skins != null && skins.Length > 0)
             {
                 for (int i = 0; i < skins.Length; i++)
                 {
-                    if (skins[i] == null)
+                    if (skins[i] == null || skins[i].sharedMesh == null)
                         continue;
-                    if (!bRot)
-                    {
-                        // Checks only the x part of the rotation quaternion of the first non-null
-                        // skinned mesh; once this is true it stays true.
-                        bRot = skins[i].transform.rotation.x == 0 ? false : true;
-                    }
- 
+
+                    VerticeCount += skins[i].sharedMesh.vertices.Length;
                     for (int j = 0; j < skins[i].sharedMesh.vertices.Length; j++)
                     {
-                        // Vertices are offset by the transform position only; rotation and scale
-                        // are not applied.
-                        Vector3 v = skins[i].sharedMesh.vertices[j] + skins[i].transform.position;  
+                        // Vertices are taken to world space through the transform's scale,
+                        // rotation and position.
+                        Vector3 v = skins[i].transform.TransformPoint(skins[i].sharedMesh.vertices[j]);
                         vector3s.Add(v);
                         if (!dicvector3s.ContainsKey(skins[i].sharedMesh.name))
                         {
@@ -78,17 +73,17 @@ namespace AssetbundleEditor
             {
                 for (int i = 0; i < meshfilters.Length; i++)
                 {
-                    if (meshfilters[i] == null)
+                    // This object's own mesh, such as the BoxColl cube, is not part of the bounds.
+                    if (meshfilters[i] == null || meshfilters[i].gameObject == gameObject)
                         continue;
                     if (meshfilters[i].sharedMesh == null)
                         continue;
 
                     meshNamelist.Add(meshfilters[i].sharedMesh.name);
-                    // This count is never reset here, so it grows with each call.
                     VerticeCount += meshfilters[i].sharedMesh.vertices.Length;
                     for (int j = 0; j < meshfilters[i].sharedMesh.vertices.Length; j++)
                     {
-                        Vector3 v = meshfilters[i].sharedMesh.vertices[j] + meshfilters[i].transform.position;
+                        Vector3 v = meshfilters[i].transform.TransformPoint(meshfilters[i].sharedMesh.vertices[j]);
                         vector3s.Add(v);
                         if (!dicvector3s.ContainsKey(meshfilters[i].sharedMesh.name))
                         {
@@ -121,20 +116,11 @@ namespace AssetbundleEditor
                 if (vMin.z > v.z)
                     vMin.z = v.z;
             }
-            if(bRot)
-            {
-                // Turns both corners 90 degrees about the left axis, to account for the rotated
-                // skinned mesh found above.
-                vMin = Quaternion.AngleAxis(90, Vector3.left) * vMin;
-                vMax = Quaternion.AngleAxis(90, Vector3.left) * vMax;
-            }
-
             vCenter = (vMax + vMin) / 2;
 
             m_boxCollider.center = vCenter;
-            // The size is |max| + |min| on each axis. This equals max − min only when the bounds
-            // straddle the origin. Example: min (-1,0,-2) and max (3,4,2) give (4,4,4).
-            m_boxCollider.size = AbsVector(vMax) + AbsVector(vMin);
+            // The size is the span of the bounds. Example: min (1,0,-2) and max (3,4,2) give (2,4,4).
+            m_boxCollider.size = vMax - vMin;
             // The bounds are written into the object name so they show in the hierarchy.
             this.name = "BoxColl_" + vMax.ToString() + "_" + vMin.ToString();
         }

@@ -32,20 +32,27 @@ namespace AssetbundleEditor
                 var m_extSceneData = new ExtraObjectData();
                 foreach (var t_fileInfo in fChild)
                 {
-                    // Every non-meta file overwrites the path, so with several files only the last
-                    // one listed is kept.
+                    // Every model overwrites the path, so with several models only the last one
+                    // listed is kept.
                     if (!t_fileInfo.Name.Contains(".meta"))
                     {
                         var replaceSprit = t_fileInfo.FullName.Replace("\\", "/");
                         // Turns an absolute path into a project path starting with Assets, as
                         // AssetDatabase expects.
                         replaceSprit = "Assets" + replaceSprit.Replace(Application.dataPath, "");
+                        // Only a model loads as a GameObject; other files, such as textures, are
+                        // skipped.
+                        if (AssetDatabase.LoadAssetAtPath<GameObject>(replaceSprit) == null)
+                            continue;
                         m_extSceneData.strKey = dChild.Name;
                         m_extSceneData.strPath = replaceSprit;
                     }
                 }
-                // A folder with only meta files still gets an entry, with an empty key and path.
-                m_dicSceneDatas.Add(newFold, m_extSceneData);
+                // A folder with no model gets no entry.
+                if (!string.IsNullOrEmpty(m_extSceneData.strPath))
+                {
+                    m_dicSceneDatas.Add(newFold, m_extSceneData);
+                }
             }
         }
         public override void Setting()
@@ -68,6 +75,7 @@ namespace AssetbundleEditor
                 GameObject _loadObject = new GameObject();
                 // The root name is lowercased so the prefab file name matches the bundle name.
                 _loadObject.name = item.Value.strKey.ToLower();
+                AssetBundleEditor.listSceneObject.Add(_loadObject);
                 GameObject _Object =
                     UnityEngine.Object.Instantiate(
                         AssetDatabase.LoadAssetAtPath<GameObject>(item.Value.strPath));
@@ -96,9 +104,9 @@ namespace AssetbundleEditor
 
                 BoxCollider _bColl = _boxTrigger.AddComponent<BoxCollider>();
                 _bColl.center = _bCal.vCenter;
-                // The size is the sum of absolute extents, e.g. min (-1, 0, -1) and max (1, 2, 1)
-                // give (2, 2, 2).
-                _bColl.size = AbsVector(_bCal.vMax) + AbsVector(_bCal.vMin);
+                // The size is the span of the bounds, e.g. min (1, 0, -1) and max (2, 2, 1) give
+                // (1, 2, 2).
+                _bColl.size = _bCal.vMax - _bCal.vMin;
 
                 //foor bugfix
                 if (_bCal.vMin.y + _Object.transform.position.y < 0f)
@@ -167,6 +175,9 @@ namespace AssetbundleEditor
             // Vertices are read in each mesh's local space, so child transforms are not applied.
             foreach (var mesh in meshfilters)
             {
+                // The BoxColl cube (layer 28) is a helper, not part of the model.
+                if (mesh.gameObject.layer == 28)
+                    continue;
                 foreach (var vertex in mesh.sharedMesh.vertices)
                 {
                     if (vertex.x > max_point.x)

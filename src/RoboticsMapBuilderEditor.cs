@@ -63,6 +63,9 @@ namespace AssetbundleEditor
             string strAssetPath = Application.dataPath + "/Resources/";
             string strFloorName = "floor_set";
             string strWallName = "wall_set";
+            // Objects of an earlier run stay in the scene but leave the list, so they get no
+            // second collider.
+            m_listObj.Clear();
 
             m_listFloorData = ProbuilderUtils.LoadJsonFile<FloorData>(strAssetPath + strFloorName);
             CreateFloorPoly();

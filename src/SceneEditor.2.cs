@@ -61,6 +61,7 @@ namespace AssetbundleEditor
                         // The marker is created once and then moved on later clicks. Its transform
                         // is what SceneCreater reads back as the start position and rotation.
                         goSphere = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                        AssetBundleEditor.listSceneObject.Add(goSphere);
                         // This sets the color on the shared material, so every object using that
                         // material turns red as well.
                         goSphere.GetComponent<MeshRenderer>().sharedMaterial.color = Color.red;
@@ -184,13 +185,14 @@ namespace AssetbundleEditor
                         PrefabUtility.SaveAsPrefabAsset(go, "Assets/0_Master/98_Scenes/" + tabMapdata[tabMapdataIndex] + "/" + go.name + ".prefab");
                     
                 }
-                // Rescan so the scene popup lists the folder this step may have just created.
-                SettingInit();
                 DirectoryInfo m_ExtrascenePrefabAssetPath = new DirectoryInfo(Application.dataPath + "/AssetBundle/extrasceneprefab/" + tabMapdata[tabMapdataIndex]);
                 if (!m_ExtrascenePrefabAssetPath.Exists)
                 {
                     m_ExtrascenePrefabAssetPath.Create();
                 }
+                // Rescan so the scene popup lists the folder this step may have just created; it
+                // resets the selection, so it runs after the last use of the selected map.
+                SettingInit();
                 AssetDatabase.Refresh();
             }
             if (GUILayout.Button("Mesh Clear"))
@@ -230,7 +232,8 @@ namespace AssetbundleEditor
                 }
             }
             
-            if(!check && GUILayout.Button("Create Bundle"))
+            // With no scene folder there is nothing to bundle, so the button is not shown.
+            if(!check && tabScenes.Length != 0 && GUILayout.Button("Create Bundle"))
             {
                 mapBuilderEditor.Release(); 
                 Debug.Log("Scene Editor Create Scene Bundle editor : " + tabScenes[tabScenesIndex]);
@@ -241,11 +244,14 @@ namespace AssetbundleEditor
                 if (!m_ExtrascenePrefabPath.Exists)
                 {
                     m_ExtrascenePrefabPath.Create();
+                    // Imports the new folder, so its importer below is not null.
+                    AssetDatabase.Refresh();
                 }
                 // From here the path is project-relative, as AssetImporter and the prefab saving
                 // expect, not the absolute path used to create the folder.
                 strExtrascenePrefabAssetPath = "Assets/AssetBundle/extrasceneprefab/" + tabScenes[tabScenesIndex];
-                // Needs the folder to exist and to be imported; otherwise the importer is null.
+                // Needs the folder to exist and to be imported (done above); otherwise the importer
+                // is null.
                 var importer = AssetImporter.GetAtPath(strExtrascenePrefabAssetPath);
                 // The whole output folder goes into a bundle named after the scene, with the
                 // variant "extramap".
@@ -274,6 +280,7 @@ namespace AssetbundleEditor
                     // The copy is wrapped in a new parent of the same name; the parent is what
                     // later gets saved as the prefab.
                     GameObject goParent = new GameObject(go.name);
+                    AssetBundleEditor.listSceneObject.Add(goParent);
                     go.transform.SetParent(goParent.transform);
                     string strPrefabName = go.name + ".prefab";
                     string strPrefabPath = strExtrascenePrefabAssetPath + "/" + strPrefabName;
@@ -441,7 +448,7 @@ namespace AssetbundleEditor
                                 }
                                 if (Enum.TryParse(str, out item3.ObjectType))
                                 {
-                                    item3.goMasterPrefab.tag = str;
+                                    item3.goMasterPrefab.tag = AssetBundleEditor.strTagClipboard;
                                 }
                             }
                       

@@ -15,6 +15,7 @@ namespace AssetbundleEditor
         {
             extraAddData = _extraAddData;
             strKey = _strKey;
+            Fold = _Fold;
         }
     }
 

@@ -86,16 +86,17 @@ namespace AssetbundleEditor.Tests
         }
 
         [Fact]
-        public void ClosingTheWindowDestroysTheSceneRoots()
+        public void ClosingTheWindowDestroysTheObjectsTheEditorsPlaced()
         {
             Editor.NewProject();
             Editor.WriteRock();
             Editor.Open("Obstacle", "Create Bundle");
             Assert.Contains(Object.FindObjectsOfType<GameObject>(), go => go.name == "rock");
+            new GameObject("user");
 
             Editor.Do("close");
 
-            Assert.Empty(Object.FindObjectsOfType<GameObject>());
+            Assert.Equal("user", Object.FindObjectsOfType<GameObject>().Single().name);
             Assert.True(AssetBundleEditor.instance == null);
         }
     }

@@ -51,6 +51,14 @@ namespace AssetbundleEditor.Tests
             Editor.Do("Mesh Clear");
 
             Assert.Empty(Object.FindObjectsOfType<GameObject>());
+
+            // The map listed second, whichever folder that is, gets its own bundle folder.
+            Editor.WriteMap("Assets/0_Master/97_MeshGeneraterData/map2/");
+            Editor.Do("Initialize");
+            string strMap = Editor.Lines.First(l => l.StartsWith("[Popup]")).Split(", ")[1].TrimEnd(')');
+            Directory.Delete("Assets/AssetBundle/extrasceneprefab/map1");
+            Editor.Do(strMap + "#1", "Mesh Generate");
+            Assert.Equal(new[] { strMap }, Directory.GetDirectories("Assets/AssetBundle/extrasceneprefab").Select(Path.GetFileName));
         }
 
         [Fact]

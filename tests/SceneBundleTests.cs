@@ -48,6 +48,21 @@ namespace AssetbundleEditor.Tests
                 Assert.Equal((strName, strName, strTag, 31), (prefab.name, mesh.name, mesh.tag, mesh.layer));
                 Assert.Equal(bConvex, mesh.GetComponent<MeshCollider>().convex);
             }
+
+            Editor.Do("close");
+
+            Assert.Empty(Object.FindObjectsOfType<GameObject>());
+        }
+
+        [Fact]
+        public void CreateBundleIsNotOfferedWithoutASceneFolder()
+        {
+            Editor.NewProject();
+            Editor.WriteMap("Assets/0_Master/97_MeshGeneraterData/map1/");
+            Editor.Open();
+
+            Assert.False(EditorLoop.Frame("Create Bundle"));
+            Assert.Empty(Directory.GetDirectories("Assets/AssetBundle/extrasceneprefab"));
         }
 
         [Fact]

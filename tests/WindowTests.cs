@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using UnityEditor;
 using Xunit;
 
 namespace AssetbundleEditor.Tests
@@ -27,6 +28,24 @@ namespace AssetbundleEditor.Tests
             Assert.Equal(32, layers.Length);
             Assert.Equal(("Obstacle", "ObstacleBoxCollider", "SceneMesh"), (layers[13], layers[28], layers[31]));
             Assert.Contains("[Toolbar] Bundel Setting (options: Bundel Setting, Bundel Check)", Editor.Lines);
+
+            // A new layer takes its own slot and moves no other.
+            AssetBundleEditor.CreateLayer(20, "Extra", AssetDatabase.LoadMainAssetAtPath("ProjectSettings/TagManager.asset"));
+            layers = JObject.Parse(File.ReadAllText("ProjectSettings/TagManager.asset"))["layers"].Values<string>().ToArray();
+            Assert.Equal(("Extra", "ObstacleBoxCollider", "SceneMesh"), (layers[20], layers[28], layers[31]));
+        }
+
+        [Fact]
+        public void AWindowReopenedWithoutTheMenuTakesSceneClicks()
+        {
+            Editor.NewProject();
+            Editor.Open("close");
+            AssetBundleEditor.instance = null;
+
+            EditorWindow.GetWindow(typeof(AssetBundleEditor));
+            EditorLoop.Click(5f, 5f, 0);
+
+            Assert.NotNull(AssetBundleEditor.instance);
         }
     }
 }

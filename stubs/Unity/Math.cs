@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
 
         internal float this[int i] => i == 0 ? x : i == 1 ? y : z;
@@ -84,14 +83,6 @@ namespace UnityEngine
         }
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            float fLength = MathF.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
-            float fHalf = angle * MathF.PI / 360f;
-            Vector3 v = axis * (MathF.Sin(fHalf) / fLength);
-            return new Quaternion(v.x, v.y, v.z, MathF.Cos(fHalf));
-        }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 

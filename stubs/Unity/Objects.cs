@@ -220,6 +220,13 @@ namespace UnityEngine
 
         public Quaternion rotation => m_parent == null ? localRotation : m_parent.rotation * localRotation;
 
+        /// <summary>A local point in world space: scaled, rotated and moved by this transform, then by each parent.</summary>
+        public Vector3 TransformPoint(Vector3 position)
+        {
+            Vector3 v = localPosition + localRotation * new Vector3(position.x * localScale.x, position.y * localScale.y, position.z * localScale.z);
+            return m_parent == null ? v : m_parent.TransformPoint(v);
+        }
+
         /// <summary>Keeps the world position and rotation.</summary>
         public void SetParent(Transform newParent)
         {
