@@ -431,6 +431,7 @@ namespace AssetbundleEditor
                     }
                 }
             }
+            listSceneObject.Clear();
         }
 
         #endregion

@@ -124,10 +124,6 @@ namespace AssetbundleEditor
             // The bounds are written into the object name so they show in the hierarchy.
             this.name = "BoxColl_" + vMax.ToString() + "_" + vMin.ToString();
         }
-        Vector3 AbsVector(Vector3 vector3)
-        {
-            return new Vector3(Mathf.Abs(vector3.x), Mathf.Abs(vector3.y), Mathf.Abs(vector3.z));
-        }
         #endregion Method
     }
 }

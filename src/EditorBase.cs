@@ -73,8 +73,7 @@ namespace AssetbundleEditor
         /// <returns></returns>
         protected Vector3 AbsVector(Vector3 vector3)
         {
-            // Used to add extents on both sides of the origin, e.g. min (-1, 0, -2) and max (1, 3,
-            // 2) give size (2, 3, 4).
+            // Used for how far a model reaches below the ground, e.g. min y -0.5 gives 0.5.
             return new Vector3(Mathf.Abs(vector3.x),
                 Mathf.Abs(vector3.y),
                 Mathf.Abs(vector3.z));

@@ -36,14 +36,14 @@ namespace AssetbundleEditor
                     // listed is kept.
                     if (!t_fileInfo.Name.Contains(".meta"))
                     {
+                        // Only a model is taken, as in the scene editor; other files, such as
+                        // textures, are skipped.
+                        if (!t_fileInfo.Name.Contains(".prefab") && !t_fileInfo.Name.Contains(".obj") && !t_fileInfo.Name.Contains(".fbx"))
+                            continue;
                         var replaceSprit = t_fileInfo.FullName.Replace("\\", "/");
                         // Turns an absolute path into a project path starting with Assets, as
                         // AssetDatabase expects.
                         replaceSprit = "Assets" + replaceSprit.Replace(Application.dataPath, "");
-                        // Only a model loads as a GameObject; other files, such as textures, are
-                        // skipped.
-                        if (AssetDatabase.LoadAssetAtPath<GameObject>(replaceSprit) == null)
-                            continue;
                         m_extSceneData.strKey = dChild.Name;
                         m_extSceneData.strPath = replaceSprit;
                     }
